@@ -116,12 +116,11 @@ public class Bowl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Leaving any collider clears IsGrounded, so Brake has no effect until the next
-    /// OnCollisionStay.
+    /// Leaving the AllAxisPlatform brakes first. Then leaving any collider clears IsGrounded, so
+    /// Brake has no effect until the next OnCollisionStay.
     /// </summary>
     void OnCollisionExit (Collision collision)
     {
-        IsGrounded = false;
         if (collision.collider.name == "AllAxisPlatform")
         {
             Brake();
@@ -131,6 +130,7 @@ public class Bowl : MonoBehaviour {
                 hater.GetComponent<Hater>().ResetAxis();
             }
         }
+        IsGrounded = false;
     }
 
     void OnTriggerEnter (Collider col) // Player hits collider of gutter

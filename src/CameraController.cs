@@ -58,8 +58,7 @@ public class CameraController : MonoBehaviour {
         // Track a single touch as a direction control.
         foreach (Touch touch in Input.touches)
         {
-            // Points from all touches go into one list. It is cleared only after a qualifying
-            // swipe, so a short drag's points join the next gesture.
+            // Points from all touches go into one list. It is cleared at the end of every touch.
             if (touch.phase == TouchPhase.Moved)
                 touchPositions.Add(touch.position);
 
@@ -103,9 +102,8 @@ public class CameraController : MonoBehaviour {
                             RRotate();
                         }
                     }
-                    touchPositions.Clear();
                 }
-
+                touchPositions.Clear();
             }
 
             else
