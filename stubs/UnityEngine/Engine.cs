@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public static void Register(string name, Action build)
         {
-            if (SceneNames.Contains(name))
-                return;
             SceneNames.Add(name);
             Builders.Add(build);
         }
