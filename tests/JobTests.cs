@@ -46,6 +46,7 @@ public class JobTests
     private static GameState State => Get("Camera").GetComponent<GameState>();
     private static float Alpha(string name) => Get(name).GetComponent<Image>().color.a;
     private static float Yaw => Get("Camera").transform.rotation.eulerAngles.y;
+    private static Vector3 CameraOffset => Get("Camera").transform.position - Get("Boll").transform.position;
     private static void Contact(string a, string b) => Engine.Contact(Get(a), Get(b));
     private static void Separate(string a, string b) => Engine.Separate(Get(a), Get(b));
 
@@ -207,14 +208,14 @@ public class JobTests
     public void Job10_TheCameraFollowsAndTurnsOnShiftOrASwipe()
     {
         Load("Level0");
-        var offset = Get("Camera").transform.position - Get("Boll").transform.position;
+        var offset = CameraOffset;
         Roll("left shift", 1);
         Assert.Equal(315f, Yaw, 3);
-        var turned = Get("Camera").transform.position - Get("Boll").transform.position;
+        var turned = CameraOffset;
         Assert.Equal(-offset.x, turned.x, 3);
         Assert.Equal(offset.z, turned.z, 3);
         Roll("w", 10);
-        var followed = Get("Camera").transform.position - Get("Boll").transform.position;
+        var followed = CameraOffset;
         Assert.Equal(turned.x, followed.x, 3);
         Assert.Equal(turned.z, followed.z, 3);
         Swipe(100f, 700f);
