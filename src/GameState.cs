@@ -414,7 +414,7 @@ public class GameState : MonoBehaviour {
         // The integer overload excludes the max, so index 0 or 1.
         var rand = Random.Range(0, Audios.Length);
         GetComponent<AudioSource>().enabled = true;
-        GetComponent<AudioSource>().clip = Resources.Load("Sounds/" + Audios[rand]) as AudioClip;
+        GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/" + Audios[rand]);
         // Scaled time, so a pause also delays the music.
         yield return new WaitForSeconds(2.5f);
         GetComponent<AudioSource>().Play();

@@ -81,16 +81,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object, new() =>
             FindFile(path) is string file ? new T { name = Path.GetFileNameWithoutExtension(file) } : null;
 
-        public static Object Load(string path)
-        {
-            var file = FindFile(path);
-            if (file == null)
-                return null;
-            var loaded = Path.GetExtension(file) == ".wav" ? new AudioClip() : new Object();
-            loaded.name = Path.GetFileNameWithoutExtension(file);
-            return loaded;
-        }
-
         private static string FindFile(string path)
         {
             var folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
