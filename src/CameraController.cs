@@ -121,7 +121,7 @@ public class CameraController : MonoBehaviour {
         ChangingCamera = false;
         // Turns about the vertical through the player by minus twice the current yaw, which
         // mirrors the heading: a yaw of 30 becomes 30 - 60 = -30 (330).
-        transform.RotateAround(Player.transform.position, new Vector3(0.0f, 1.0f, 0.0f) ,-transform.rotation.eulerAngles.y * 2);
+        transform.RotateAround(Player.transform.position, Vector3.up ,-transform.rotation.eulerAngles.y * 2);
         // Re-deriving the offset keeps the follow in LateUpdate from snapping back to the old
         // view.
         Offset          = transform.position - Player.transform.position;

@@ -266,8 +266,7 @@ public class GameState : MonoBehaviour {
         // Counting starts at 1, so the first pickup shows "Star1". The HUD needs a StarN object
         // for each star in the level.
         Stars ++;
-        var Scale = new Vector3(1f,1f,1f);
-        GameObject.Find("Star" + Stars).GetComponent<RectTransform>().localScale = Scale;
+        GameObject.Find("Star" + Stars).GetComponent<RectTransform>().localScale = Vector3.one;
     }
 
     public void     BrakeBoll()
@@ -293,7 +292,7 @@ public class GameState : MonoBehaviour {
     public void MainMenuLevelsAction()
     {
         // Enable it
-        GameObject.Find("LevelsMenu").GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+        GameObject.Find("LevelsMenu").GetComponent<RectTransform>().localScale = Vector3.one;
 
         // For every level , see how many stars set it for
         var t = GameObject.Find("LevelsMenu").transform.GetChild(1);
@@ -314,12 +313,12 @@ public class GameState : MonoBehaviour {
 
     public void MainMenuInfoAction()
     {
-        GameObject.Find("InfoMenu").GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+        GameObject.Find("InfoMenu").GetComponent<RectTransform>().localScale = Vector3.one;
     }
 
     public void MainMenuLoveAction()
     {
-        GameObject.Find("SupportMenu").GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+        GameObject.Find("SupportMenu").GetComponent<RectTransform>().localScale = Vector3.one;
     }
 
     public void CompanyAction()
@@ -359,7 +358,7 @@ public class GameState : MonoBehaviour {
         var Canvases = GameObject.FindGameObjectsWithTag("UIScreen");
         foreach (var Canvas in Canvases)
         {
-            Canvas.GetComponent<RectTransform>().localScale = new Vector3(0f,0f,0f);
+            Canvas.GetComponent<RectTransform>().localScale = Vector3.zero;
         }
     }
 

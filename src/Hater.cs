@@ -112,8 +112,8 @@ public class Hater : MonoBehaviour {
     /// </summary>
     public void TriggerAllAxis()
     {
-        VerticalCopy = new Vector3(0f,0f,1f);
-        HorizontalCopy = new Vector3(1f,0f,0f);
+        VerticalCopy = Vector3.forward;
+        HorizontalCopy = Vector3.right;
         RB.constraints = RigidbodyConstraints.None;
 
         DisplayAxis();

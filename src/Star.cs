@@ -19,8 +19,7 @@ public class Star : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
     {
-        var rotation = new Vector3(0, 0, 1.0f);
-        transform.Rotate(rotation);
+        transform.Rotate(Vector3.forward);
 
         var Pos = transform.position;
 	    if (Pos.y <= MaxY && MovingUp)
