@@ -295,12 +295,12 @@ public class GameState : MonoBehaviour {
         GameObject.Find("LevelsMenu").GetComponent<RectTransform>().localScale = Vector3.one;
 
         // For every level , see how many stars set it for
-        var t = GameObject.Find("LevelsMenu").transform.GetChild(1);
+        var LevelsList = GameObject.Find("LevelsMenu").transform.GetChild(1);
         // Each later child's name plus "Stars" is the PlayerPrefs key. Its first LevelStars
         // children get the filled sprite, so each level button needs that many children.
-        for (int i = 3; i < t.childCount; i++) // 0-2 is close and text
+        for (int i = 3; i < LevelsList.childCount; i++) // 0-2 is close and text
         {
-            var Level = t.GetChild(i).gameObject;
+            var Level = LevelsList.GetChild(i).gameObject;
             var LevelStars = PlayerPrefs.GetInt(Level.name + "Stars");
             // Set X amount of stars
             for (int j = 0; j < LevelStars; j++)
@@ -374,7 +374,7 @@ public class GameState : MonoBehaviour {
 
     public void ChooseLevelAction(int Level)
     {
-        var SelectedLevel = "Level" + (Level);
+        var SelectedLevel = "Level" + Level;
         Application.LoadLevel(SelectedLevel);
     }
 

@@ -21,7 +21,7 @@ public class Hater : MonoBehaviour {
 
     private Bowl    Bowl;
 
-    private Quaternion[] AxisParticlesInitPositions;
+    private Quaternion[] AxisParticlesInitRotations;
 
     private float   VerticalAxis;
     private float   HorizontalAxis;
@@ -41,14 +41,14 @@ public class Hater : MonoBehaviour {
         InitialHorizontalCopy   = HorizontalCopy;
 
         InitialRBConstrains     = RB.constraints;
-        // Save axis particles Init Position
-        AxisParticlesInitPositions = new Quaternion[4];
+        // Save axis particles Init Rotation
+        AxisParticlesInitRotations = new Quaternion[4];
         // Children 4-7 are the axis particle indicators, so a Hater needs at least eight children.
         // Their rotation is restored every step so they do not spin with the ball.
-        AxisParticlesInitPositions[0] = transform.GetChild(4).rotation;
-        AxisParticlesInitPositions[1] = transform.GetChild(5).rotation;
-        AxisParticlesInitPositions[2] = transform.GetChild(6).rotation;
-        AxisParticlesInitPositions[3] = transform.GetChild(7).rotation;
+        AxisParticlesInitRotations[0] = transform.GetChild(4).rotation;
+        AxisParticlesInitRotations[1] = transform.GetChild(5).rotation;
+        AxisParticlesInitRotations[2] = transform.GetChild(6).rotation;
+        AxisParticlesInitRotations[3] = transform.GetChild(7).rotation;
 
         // A Speed of 0 means the default 1000, ten times the player's 100.
         if (Speed == 0)
@@ -93,9 +93,9 @@ public class Hater : MonoBehaviour {
                 RB.constraints = RigidbodyConstraints.None;
         }
 
-        for (int i = 0; i < AxisParticlesInitPositions.Length; i ++ )
+        for (int i = 0; i < AxisParticlesInitRotations.Length; i ++ )
         {
-            transform.GetChild(i + 4).rotation = AxisParticlesInitPositions[i];
+            transform.GetChild(i + 4).rotation = AxisParticlesInitRotations[i];
         }
     }
 

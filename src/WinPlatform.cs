@@ -24,9 +24,9 @@ public class WinPlatform : MonoBehaviour {
             Boll.transform.position = new Vector3(transform.position.x, Boll.transform.position.y, transform.position.z);
             Boll.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
 
-	        var iu = Boll.transform.rotation;
-	        iu.eulerAngles = new Vector3(-89.98f, 222f, 0f);
-	        Boll.transform.rotation = iu;
+	        var Rotation = Boll.transform.rotation;
+	        Rotation.eulerAngles = new Vector3(-89.98f, 222f, 0f);
+	        Boll.transform.rotation = Rotation;
 	    }
 	}
 
