@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Player ball. Each physics step it reads input into VerticalAxis/HorizontalAxis, which every

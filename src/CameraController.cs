@@ -93,7 +93,7 @@ public class CameraController : MonoBehaviour {
                     {   //the vertical movement is greater than the horizontal movement
                         if (lp.y > fp.y)  //If the movement was up
                         {   //Up swipe
-                            Debug.Log("Up Swipe" + $" = {Mathf.Abs(fp.y - lp.y)}");
+                            Debug.Log($"Up Swipe = {Mathf.Abs(fp.y - lp.y)}");
                             RRotate();
                         }
                         else
