@@ -1,5 +1,5 @@
-// One short test for each job in shared/JOBS.md, through the host's own scenes, then the rules
-// that the jobs rest on.
+// One short test for each thing the game does, through the host's own scenes, then the rules
+// that they rest on.
 using System;
 using System.IO;
 using UnityEngine;
@@ -9,11 +9,11 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
-    static JobTests() => Scenes.Register();
+    static GameTests() => Scenes.Register();
 
-    public JobTests()
+    public GameTests()
     {
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1f;
@@ -62,7 +62,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_AxisKeysPushTheBallAlongWorldZAndX()
+    public void AxisKeysPushTheBallAlongWorldZAndX()
     {
         Load("Level0");
         Roll("w", 10);
@@ -73,7 +73,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_EnemyBallsCopyTheMovesAlongTheirCopyAxes()
+    public void EnemyBallsCopyTheMovesAlongTheirCopyAxes()
     {
         Load("Level0");
         Roll("w", 1);
@@ -83,7 +83,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_SpaceBrakesTheBallAndEveryEnemyBall()
+    public void SpaceBrakesTheBallAndEveryEnemyBall()
     {
         Load("Level0");
         Roll("w", 10);
@@ -94,7 +94,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_MobileButtonsShowDimmedAndMoveAlongOneAxis()
+    public void MobileButtonsShowDimmedAndMoveAlongOneAxis()
     {
         Engine.Platform = RuntimePlatform.Android;
         Load("Level1");
@@ -121,7 +121,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_ATouchHoldsTheBrakeUntilLifted()
+    public void ATouchHoldsTheBrakeUntilLifted()
     {
         Load("Level0");
         Roll("w", 10);
@@ -134,7 +134,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_AllAxisPlatformStraightensEnemyAxesAndLeavingItBrakesAndRestores()
+    public void AllAxisPlatformStraightensEnemyAxesAndLeavingItBrakesAndRestores()
     {
         Load("Level0");
         Contact("Boll", "AllAxisPlatform");
@@ -154,7 +154,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_TheGutterLosesFlashesAndReloadsTheLevel()
+    public void TheGutterLosesFlashesAndReloadsTheLevel()
     {
         Load("Level2");
         Roll("w", 10);
@@ -172,7 +172,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_TheWinPlatformRisesWinsAndLoadsTheNextLevelSavingProgress()
+    public void TheWinPlatformRisesWinsAndLoadsTheNextLevelSavingProgress()
     {
         Load("MainMenu");
         State.MainMenuPlayAction();
@@ -195,7 +195,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_AStarHidesSparklesAndShowsTheNextHudStar()
+    public void AStarHidesSparklesAndShowsTheNextHudStar()
     {
         Load("Level0");
         Contact("Boll", "Star");
@@ -205,7 +205,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_TheCameraFollowsAndTurnsOnShiftOrASwipe()
+    public void TheCameraFollowsAndTurnsOnShiftOrASwipe()
     {
         Load("Level0");
         var offset = CameraOffset;
@@ -223,7 +223,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_CloudsDriftAndStopRotatorSpinsStarsBob()
+    public void CloudsDriftAndStopRotatorSpinsStarsBob()
     {
         Load("Level0");
         Get("Cloud").transform.position = new Vector3(-9.97f, 10f, 0f);
@@ -236,7 +236,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_PauseMenuPausesPlaysRestartsGoesBackAndFlashes()
+    public void PauseMenuPausesPlaysRestartsGoesBackAndFlashes()
     {
         Load("Level0");
         State.PauseAction();
@@ -260,7 +260,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_MainMenuOpensScreensShowsStarsClosesAndLoadsLevels()
+    public void MainMenuOpensScreensShowsStarsClosesAndLoadsLevels()
     {
         Load("MainMenu");
         PlayerPrefs.SetInt("Level2Stars", 2);
@@ -289,7 +289,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_LinksOpenTheirAddresses()
+    public void LinksOpenTheirAddresses()
     {
         Load("MainMenu");
         var output = new StringWriter();
@@ -313,7 +313,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_LevelStartPlaysShowsTheHintAndStartsTheMusic()
+    public void LevelStartPlaysShowsTheHintAndStartsTheMusic()
     {
         Load("MainMenu");
         Assert.Equal(9, PlayerPrefs.GetInt("MaxLevel"));
